@@ -1,0 +1,16 @@
+namespace GALREVAN.NotificationService.Entities
+{
+    /// <summary>
+    /// Members have no explicit values, so reordering changes stored integers.
+    /// </summary>
+    public enum NotificationState
+    {
+        Info,
+        Success,
+        Warning,
+        Error,
+        Critical,
+        Positive,
+        Negative
+    }
+}
