@@ -1,4 +1,4 @@
-namespace GALREVAN.NotificationService.Entities
+namespace GALREVAN.NotificationService.Enums
 {
     /// <summary>
     /// Members have no explicit values, so reordering changes stored integers.
@@ -11,6 +11,8 @@ namespace GALREVAN.NotificationService.Entities
         Error,
         Critical,
         Positive,
-        Negative
+        Negative,
+        NEW,
+        Pending
     }
 }
