@@ -11,19 +11,12 @@ using Xunit;
 
 namespace GALREVAN.NotificationService.Tests
 {
-    public class TestDb : DbContext
+    public class TestDb(SqliteConnection connection) : DbContext
     {
-        private readonly SqliteConnection _connection;
-
-        public TestDb(SqliteConnection connection)
-        {
-            _connection = connection;
-        }
-
         public DbSet<NotificationEntity> Notifications { get; set; }
         public DbSet<NotificationUserLastSeenEntity> LastSeen { get; set; }
 
-        protected override void OnConfiguring(DbContextOptionsBuilder options) => options.UseSqlite(_connection);
+        protected override void OnConfiguring(DbContextOptionsBuilder options) => options.UseSqlite(connection);
     }
 
     public class EntityTests : IDisposable
